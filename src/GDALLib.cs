@@ -124,16 +124,12 @@ namespace GDALLib
                         }
                         case wkbGeometryType.wkbLineString:
                             List<JPoint> points = new List<JPoint>();
-                            // Points of every sub-geometry are appended into one flat list.
-                            for (int i = 0; i < geometry.GetGeometryCount(); i++)
+                            // A line has no sub-geometries: its own points are read, in order.
+                            for (int point = 0; point < geometry.GetPointCount(); point++)
                             {
-                                Geometry subGeometry = geometry.GetGeometryRef(i);
-                                for (int point = 0; point < subGeometry.GetPointCount(); point++)
-                                {
-                                    double[] result = new double[3];
-                                    subGeometry.GetPoint(point, result);
-                                    points.Add(new JPoint((float)result[0], (float)result[1], (float)result[2]));
-                                }
+                                double[] result = new double[3];
+                                geometry.GetPoint(point, result);
+                                points.Add(new JPoint((float)result[0], (float)result[1], (float)result[2]));
                             }
                             gdalFeature.Points = points;
                             break;

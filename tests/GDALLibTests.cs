@@ -96,6 +96,11 @@ public class GDALLibTests
         Assert.Null(feature.Pg);
     }
 
+    [Fact]
+    public void ReadsLinePointsInOrder() {
+        GDALFeature feature = ReadOne(Shp(Fields, "{\"type\":\"LineString\",\"coordinates\":[[0,0],[1,1],[2,0]]}"));
+        Assert.Equal(new[] { "0 0", "1 1", "2 0" }, feature.Points.Select(p => p.X + " " + p.Y));
+    }
     [Theory]
     [InlineData(Fields, "{\"type\":\"Point\",\"coordinates\":[1,1]}")]
     [InlineData("{\"day\":\"2020-01-02\"}", "{\"type\":\"Polygon\",\"coordinates\":" + Square + "}")]

@@ -23,8 +23,9 @@ namespace GDALLib
             if (result == DialogResult.Cancel)
                 return;
             List<GDALLayer> Layers = GDALib.OpenShapeFile(file.FileName);
-            // This prints only the list's type name.
-            Console.WriteLine(Layers);
+            foreach (GDALLayer layer in Layers)
+                foreach (GDALFeature feature in layer.Features)
+                    Console.WriteLine(feature.Type + " " + String.Join(" ", feature.FeatureDef));
         }
     }
 }

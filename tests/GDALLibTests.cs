@@ -71,6 +71,12 @@ public class GDALLibTests
     }
 
     [Fact]
+    public void OpenPrintsEachFeatureWithItsTypeAndValues() {
+        string[] lines = ClickOpen(Shp(Fields, PolygonWithHole, PolygonWithHole)).Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
+        Assert.Equal(2, lines.Length);
+        Assert.All(lines, line => Assert.Equal("wkbPolygon [name, park] [area, " + 2.5 + "] [trees, 7]", line));
+    }
+    [Fact]
     public void OpenCancelledPrintsNothing() {
         Assert.Equal("", ClickOpen(null));
     }

@@ -76,6 +76,7 @@ public class GDALLibTests
         Assert.Equal(2, lines.Length);
         Assert.All(lines, line => Assert.Equal("wkbPolygon [name, park] [area, " + 2.5 + "] [trees, 7]", line));
     }
+
     [Fact]
     public void OpenCancelledPrintsNothing() {
         Assert.Equal("", ClickOpen(null));
@@ -107,6 +108,7 @@ public class GDALLibTests
         GDALFeature feature = ReadOne(Shp(Fields, "{\"type\":\"LineString\",\"coordinates\":[[0,0],[1,1],[2,0]]}"));
         Assert.Equal(new[] { "0 0", "1 1", "2 0" }, feature.Points.Select(p => p.X + " " + p.Y));
     }
+
     [Theory]
     [InlineData(Fields, "{\"type\":\"Point\",\"coordinates\":[1,1]}")]
     [InlineData("{\"day\":\"2020-01-02\"}", "{\"type\":\"Polygon\",\"coordinates\":" + Square + "}")]

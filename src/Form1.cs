@@ -17,7 +17,7 @@ namespace GDALLib
 
         private void button1_Click(object sender, EventArgs e)
         {
-            OpenFileDialog file = new OpenFileDialog();
+            using OpenFileDialog file = new OpenFileDialog();
             file.Filter  = "Shape Files (*.shp)|*.shp|All Files (*.*)|*.*";
             DialogResult result = file.ShowDialog();
             if (result == DialogResult.Cancel)

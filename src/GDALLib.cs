@@ -36,7 +36,10 @@ namespace GDALLib
         public List<GDALLayer> OpenShapeFile(String ShapeFile) {
             List<GDALLayer> Layers = new List<GDALLayer>();
             // The second argument 0 opens the data source read-only.
-            DataSource ds = driver.Open(ShapeFile, 0);
+            using DataSource ds = driver.Open(ShapeFile, 0);
+            // The driver gives null for a file it cannot open.
+            if (ds == null)
+                throw new Exception(ShapeFile + " cannot be opened as a shapefile.");
 
             int nLayers = ds.GetLayerCount();
             for (int iLayer = 0; iLayer < nLayers; iLayer++)
@@ -54,9 +57,12 @@ namespace GDALLib
                     Geometry geometry = feat.GetGeometryRef();
                     // Only the exact types below are read. Any other type, including 2.5D
                     // variants, throws and aborts the whole file.
-                    wkbGeometryType geometryType = geometry.GetGeometryType();
+                    // A record with a null shape has no geometry; it keeps its fields.
+                    wkbGeometryType geometryType = geometry == null ? wkbGeometryType.wkbNone : geometry.GetGeometryType();
                     gdalFeature.Type = geometryType;
                     switch (geometryType) {
+                        case wkbGeometryType.wkbNone:
+                            break;
                         case wkbGeometryType.wkbMultiPolygon:
                             List<JPolygon> MultiPolygon = new List<JPolygon>();
                             for (int iPoly = 0; iPoly < geometry.GetGeometryCount(); iPoly++)

@@ -116,4 +116,12 @@ public class GDALLibTests
         Exception e = Assert.Throws<Exception>(() => new GDALLib.GDALLib().OpenShapeFile(Shp(properties, geometry)));
         Assert.Contains("not yet implemented", e.Message);
     }
+
+
+    [Fact]
+    public void FileTheDriverCannotOpenThrowsWithItsName() {
+        string path = Path.GetTempFileName();
+        Exception e = Assert.Throws<Exception>(() => new GDALLib.GDALLib().OpenShapeFile(path));
+        Assert.Contains(path, e.Message);
+    }
 }

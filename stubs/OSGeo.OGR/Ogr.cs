@@ -9,7 +9,8 @@ namespace OSGeo.OGR
     {
         wkbLineString = 2,
         wkbPolygon = 3,
-        wkbMultiPolygon = 6
+        wkbMultiPolygon = 6,
+        wkbNone = 100
     }
     static class C
     {
@@ -18,6 +19,7 @@ namespace OSGeo.OGR
         [DllImport(Lib)] public static extern int OGRGetDriverCount();
         [DllImport(Lib)] public static extern IntPtr OGRGetDriverByName(string name);
         [DllImport(Lib)] public static extern IntPtr OGR_Dr_Open(IntPtr driver, string name, int update);
+        [DllImport(Lib)] public static extern void OGR_DS_Destroy(IntPtr ds);
         [DllImport(Lib)] public static extern int OGR_DS_GetLayerCount(IntPtr ds);
         [DllImport(Lib)] public static extern IntPtr OGR_DS_GetLayer(IntPtr ds, int i);
         [DllImport(Lib)] public static extern IntPtr OGR_L_GetName(IntPtr layer);
@@ -60,10 +62,11 @@ namespace OSGeo.OGR
             return ds == IntPtr.Zero ? null : new DataSource(ds);
         }
     }
-    public class DataSource
+    public class DataSource : IDisposable
     {
         IntPtr h;
         internal DataSource(IntPtr handle) { h = handle; }
+        public void Dispose() { C.OGR_DS_Destroy(h); }
         public int GetLayerCount() { return C.OGR_DS_GetLayerCount(h); }
         public Layer GetLayerByIndex(int index) { return new Layer(C.OGR_DS_GetLayer(h, index)); }
     }
@@ -79,7 +82,10 @@ namespace OSGeo.OGR
     {
         IntPtr h;
         internal Feature(IntPtr handle) { h = handle; }
-        public Geometry GetGeometryRef() { return new Geometry(C.OGR_F_GetGeometryRef(h)); }
+        public Geometry GetGeometryRef() {
+            IntPtr g = C.OGR_F_GetGeometryRef(h);
+            return g == IntPtr.Zero ? null : new Geometry(g);
+        }
         public FeatureDefn GetDefnRef() { return new FeatureDefn(C.OGR_F_GetDefnRef(h)); }
         public string GetFieldAsString(int id) { return C.Text(C.OGR_F_GetFieldAsString(h, id)); }
         public double GetFieldAsDouble(int id) { return C.OGR_F_GetFieldAsDouble(h, id); }

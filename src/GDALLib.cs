@@ -154,19 +154,16 @@ namespace GDALLib
                         // throws and aborts the read.
                         switch (type) {
                             case "String":
-                                var val1 = feat.GetFieldAsString(iField);
                                 // A repeated field name overwrites the earlier value.
-                                gdalFeature.FeatureDef[name] = val1;
+                                gdalFeature.FeatureDef[name] = feat.GetFieldAsString(iField);
                                 break;
                             case "Real":
-                                var val2 = feat.GetFieldAsDouble(iField);
                                 // This is formatted with the current culture, so 1.5 may be stored
                                 // as "1,5".
-                                gdalFeature.FeatureDef[name] = val2.ToString();
+                                gdalFeature.FeatureDef[name] = feat.GetFieldAsDouble(iField).ToString();
                                 break;
                             case "Integer":
-                                var val3 = feat.GetFieldAsInteger(iField);
-                                gdalFeature.FeatureDef[name] = val3.ToString();
+                                gdalFeature.FeatureDef[name] = feat.GetFieldAsInteger(iField).ToString();
                                 break;
                             default:
                                 throw new Exception("FieldType " + type + " not yet implemented.");

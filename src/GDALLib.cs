@@ -30,7 +30,6 @@ namespace GDALLib
         public GDALLib() {
             // Drivers must be registered before the lookup by name below, or no driver is found.
             Ogr.RegisterAll();
-            int n = Ogr.GetDriverCount();
             driver = Ogr.GetDriverByName("ESRI Shapefile");
         }
         public List<GDALLayer> OpenShapeFile(String ShapeFile) {
@@ -46,7 +45,6 @@ namespace GDALLib
             {
                 GDALLayer gdalLayer = new GDALLayer();
                 Layer layer = ds.GetLayerByIndex(iLayer);
-                String layerName = layer.GetName();
                 // With force set to 0 the driver may report -1 when counting is costly, which
                 // leaves the loop below empty.
                 int ObjectCount = layer.GetFeatureCount(0);
@@ -144,7 +142,6 @@ namespace GDALLib
                     }
 
                     FeatureDefn defn = feat.GetDefnRef();
-                    String ClassName = defn.GetName();
                     for (int iField = 0; iField < defn.GetFieldCount(); iField++)
                     {
                         FieldDefn fDef = defn.GetFieldDefn(iField);

@@ -16,13 +16,11 @@ namespace OSGeo.OGR
     {
         const string Lib = "libgdal.so.32";
         [DllImport(Lib)] public static extern void OGRRegisterAll();
-        [DllImport(Lib)] public static extern int OGRGetDriverCount();
         [DllImport(Lib)] public static extern IntPtr OGRGetDriverByName(string name);
         [DllImport(Lib)] public static extern IntPtr OGR_Dr_Open(IntPtr driver, string name, int update);
         [DllImport(Lib)] public static extern void OGR_DS_Destroy(IntPtr ds);
         [DllImport(Lib)] public static extern int OGR_DS_GetLayerCount(IntPtr ds);
         [DllImport(Lib)] public static extern IntPtr OGR_DS_GetLayer(IntPtr ds, int i);
-        [DllImport(Lib)] public static extern IntPtr OGR_L_GetName(IntPtr layer);
         [DllImport(Lib)] public static extern long OGR_L_GetFeatureCount(IntPtr layer, int force);
         [DllImport(Lib)] public static extern IntPtr OGR_L_GetFeature(IntPtr layer, long fid);
         [DllImport(Lib)] public static extern IntPtr OGR_F_GetGeometryRef(IntPtr feature);
@@ -35,7 +33,6 @@ namespace OSGeo.OGR
         [DllImport(Lib)] public static extern IntPtr OGR_G_GetGeometryRef(IntPtr geometry, int i);
         [DllImport(Lib)] public static extern int OGR_G_GetPointCount(IntPtr geometry);
         [DllImport(Lib)] public static extern void OGR_G_GetPoint(IntPtr geometry, int i, out double x, out double y, out double z);
-        [DllImport(Lib)] public static extern IntPtr OGR_FD_GetName(IntPtr defn);
         [DllImport(Lib)] public static extern int OGR_FD_GetFieldCount(IntPtr defn);
         [DllImport(Lib)] public static extern IntPtr OGR_FD_GetFieldDefn(IntPtr defn, int i);
         [DllImport(Lib)] public static extern int OGR_Fld_GetType(IntPtr field);
@@ -50,7 +47,6 @@ namespace OSGeo.OGR
     public class Ogr
     {
         public static void RegisterAll() { C.OGRRegisterAll(); }
-        public static int GetDriverCount() { return C.OGRGetDriverCount(); }
         public static Driver GetDriverByName(string name) { return new Driver(C.OGRGetDriverByName(name)); }
     }
     public class Driver
@@ -74,7 +70,6 @@ namespace OSGeo.OGR
     {
         IntPtr h;
         internal Layer(IntPtr handle) { h = handle; }
-        public string GetName() { return C.Text(C.OGR_L_GetName(h)); }
         public int GetFeatureCount(int force) { return (int)C.OGR_L_GetFeatureCount(h, force); }
         public Feature GetFeature(long fid) { return new Feature(C.OGR_L_GetFeature(h, fid)); }
     }
@@ -107,7 +102,6 @@ namespace OSGeo.OGR
     {
         IntPtr h;
         internal FeatureDefn(IntPtr handle) { h = handle; }
-        public string GetName() { return C.Text(C.OGR_FD_GetName(h)); }
         public int GetFieldCount() { return C.OGR_FD_GetFieldCount(h); }
         public FieldDefn GetFieldDefn(int i) { return new FieldDefn(C.OGR_FD_GetFieldDefn(h, i)); }
     }
